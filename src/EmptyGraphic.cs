@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EmptyGraphic : Graphic 
+{
+
+	protected override void OnPopulateMesh(VertexHelper vh)
+	{
+		vh.Clear();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GunInfo : MonoBehaviour
+{
+
+	public Transform[] Guns;
+
+}

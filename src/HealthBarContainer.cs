@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class HealthBarContainer
+{
+	
+	HealthBar[] pool;
+	HealthBar Prefab;
+	int PoolSize;
+	int CurrentCount;
+	int InitalizedCount;
+	int LastUsed;
+	
+	static Vector3 HidePosition = new Vector3 (150, 350);
+	
+	public HealthBarContainer(HealthBar _Prefab, int _PoolSize, int _InitalizationCount = 0)
+	{
+		_Prefab.transform.position = HidePosition;
+		
+		_PoolSize = Mathf.Max (_PoolSize, 1);
+		Prefab = _Prefab;
+		InitalizedCount = _InitalizationCount;
+		CurrentCount = 0;
+		PoolSize = _PoolSize;
+		pool = new HealthBar[PoolSize];
+		
+		for (int i = 0; i < InitalizedCount; i++) {
+			pool [i] = (HealthBar)Object.Instantiate (Prefab);
+		}
+	}
+	
+	public void StartOfFrame ()
+	{
+		LastUsed = CurrentCount;
+		CurrentCount = 0;
+	}
+	
+	public HealthBar GetObject ()
+	{
+		
+		if (CurrentCount >= InitalizedCount) {
+			InitalizedCount++;
+			if (InitalizedCount >= PoolSize) {
+				HealthBar[] newPool = new HealthBar[PoolSize * 2];
+				for (int i = 0; i < PoolSize; i++) {
+					newPool [i] = pool [i];
+				}
+				pool = newPool;
+				PoolSize *= 2;
+			}
+			pool [CurrentCount] = (HealthBar)Object.Instantiate (Prefab);
+		}
+		return pool [CurrentCount++];
+	}
+	
+	public void EndOfFrame ()
+	{
+		for (int i = CurrentCount; i < LastUsed; i++) {
+			pool [i].transform.position = HidePosition;
+		}
+	}
+	
+}
