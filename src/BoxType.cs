@@ -1,0 +1,4 @@
+public enum BoxType
+{
+	SMALL_BOX, BIG_BOX, HUGE_BOX, BULLET
+}

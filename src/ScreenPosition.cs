@@ -1,0 +1,4 @@
+public enum ScreenPosition
+{
+	UpperLeft, UpperMiddle, UpperRight, Left, Middle, Right, LowerLeft, LowerMiddle, LowerRight
+}
