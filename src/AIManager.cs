@@ -41,6 +41,10 @@ public class AIManager
         CurrentAI = newAI;
         CurrentAI.OnEnter();
     }
+    public void OnHit(TankController other)
+    {
+        CurrentAI.OnHit(other);
+    }
 }
 
 public class aiBase

@@ -536,6 +536,11 @@ public class BoxManager
 									}
 								}
 								tank.LastHitID = map_node_object.OwnerID;
+								TankController shooter = MyTankManager.GetTankByID(map_node_object.OwnerID);
+								if (!tank.IsPlayer && shooter != null)
+								{
+									tank.MyAIManager.OnHit(shooter);
+								}
 
 								if (map_node_object.Penetration > 0)
 								{

@@ -136,7 +136,7 @@ public class StatManager {
     public void AddExp(EXP_TYPE type,int level = 1)
 	{
 		int exp = 0;
-		if (type == EXP_TYPE.BULLET) {
+		if (type == EXP_TYPE.BOX_SMALL) {
 			exp = 10;
 		}
 		if (type == EXP_TYPE.BOX_BIG) {
