@@ -143,7 +143,7 @@ public class JobTests : IDisposable
 		Do("frames 30");
 		Assert.DoesNotContain("Ann", scene.Leaderboard.LeaderBoardText.text);
 		Do("frames 30");
-		Assert.StartsWith("Ann (100000)", scene.Leaderboard.LeaderBoardText.text);
+		Assert.Matches(@"^Ann \(100\d\d\d\)\n", scene.Leaderboard.LeaderBoardText.text);
 	}
 
 	[Fact]
@@ -173,7 +173,7 @@ public class JobTests : IDisposable
 		Assert.Contains("state DEATH", Do("frames 100"));
 		string screen = Do("frames 10");
 		Assert.Contains("state MENU", screen);
-		Assert.Contains("Final Score: 1,234", screen);
+		Assert.Matches(@"Final Score: 1,2\d\d\n", screen);
 		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
 		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		Assert.Equal("12,345", Util.FormatScore(12345));

@@ -255,10 +255,66 @@ public class RulesTests
 		Frames(40);
 		Assert.Equal(90, target.Health);
 		Assert.Equal(shooter.OwnerID, target.LastHitID);
+		Assert.Equal(shooter.OwnerID, target.MyAIManager.aiHunt.LastHitID);
+		Assert.InRange(target.MyAIManager.aiHunt.LockTargetTime, 1, 2);
 		target.Health = 5;
 		Fire(shooter);
 		Frames(40);
 		Assert.Equal(0, target.Health);
 		Assert.Equal(90, shooter.MyStatManager.TOTAL_EXP);
+	}
+
+	[Fact]
+	public void MachineGunsSpreadAndSnipersHitHarderWithMoreRecoil()
+	{
+		boxes = new BoxManager(manager, 0, 0, 0);
+		TankController gunner = Tank(20, 20);
+		gunner.MyStatManager.PickWeapon(8);
+		for (int i = 0; i < 10; i++) Fire(gunner);
+		float[] angles = Nodes(BoxType.BULLET).Select(b => Mathf.Atan2(b.moveVector.y, b.moveVector.x) * Mathf.Rad2Deg).ToArray();
+		Assert.True(angles.Max() - angles.Min() > 1);
+		Assert.All(angles, a => Assert.InRange(a, -7.01f, 7.01f));
+
+		TankController sniper = Tank(60, 60);
+		sniper.MyStatManager.PickWeapon(21);
+		Fire(sniper);
+		BoxNode shot = Nodes(BoxType.BULLET).Single(b => b.OwnerID == sniper.OwnerID);
+		Assert.Equal(7, shot.Penetration);
+		Assert.Equal(7, shot.ObjectPower);
+		Assert.Equal(-3.7f * 0.6f * 7 * Scene.Step, sniper.MoveVector.x, 4);
+	}
+
+	[Fact]
+	public void AiHuntsNearTanksSparingNewPlayersBeyondTwoUnits()
+	{
+		boxes = new BoxManager(manager, 0, 0, 0);
+		TankController ai = Tank(50, 50);
+		TankController player = Tank(53, 50, true);
+		ai.MyAIManager.Update();
+		ai.MyAIManager.Update();
+		Assert.False(ai.IsShooting);
+		player.Position = new Vector2(51.9f, 50);
+		ai.MyAIManager.Update();
+		ai.MyAIManager.Update();
+		Assert.True(ai.IsShooting);
+		player.Position = new Vector2(60, 50);
+		ai.MyAIManager.Update();
+		ai.MyAIManager.Update();
+		Assert.False(ai.IsShooting);
+	}
+
+	[Fact]
+	public void ShotAiChargesItsShooterAtAnyRangeUntilItIsGone()
+	{
+		boxes = new BoxManager(manager, 0, 0, 0);
+		TankController ai = Tank(50, 50);
+		TankController shooter = Tank(50, 70);
+		ai.MyAIManager.OnHit(shooter);
+		ai.MyAIManager.Update();
+		Assert.Equal(90, ai.TargetForward, 3);
+		Assert.True(ai.IsShooting && ai.MoveVector.y > 0);
+		manager.AllTanks.Remove(shooter);
+		ai.MyAIManager.Update();
+		Assert.Equal(0, ai.MyAIManager.aiHunt.LockTargetTime);
 	}
 }
