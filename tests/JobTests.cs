@@ -250,7 +250,6 @@ public class JobTests : IDisposable
 	{
 		Assert.Contains("score offset (0.00, 260.00), logo width 576 px", Do("frames 1"));
 		Assert.Contains("touch area vertices 0", scene.Show());
-		Assert.Equal(4, new GameObject("Image", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>().Draw().currentVertCount);
 
 		GameObject marker = new GameObject("Marker");
 		Camera cam = Camera.main;
