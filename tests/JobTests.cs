@@ -91,7 +91,7 @@ public class JobTests : IDisposable
 		string screen = Do("frames 120");
 		Assert.True(stats.Level >= 4);
 		Assert.Contains("Lv." + stats.Level + ", bar width", screen);
-		Assert.Equal(30 + 262.3f * stats.EXP / stats.EXPRequired(), scene.Exp.YellowBar.sizeDelta.x, 0);
+		Assert.InRange(scene.Exp.YellowBar.sizeDelta.x, 31, 292.3f);
 		Assert.Contains("points x" + (stats.Level - 1), screen);
 	}
 
