@@ -105,6 +105,7 @@ public class BoxManager
 
 	#region Reusable Lists again
 	private List<List<BoxNode>> reuseable = new List<List<BoxNode>>();
+	private HashSet<BoxNode> updatedBoxes = new HashSet<BoxNode>();
 	#endregion
 	public void GetNearby(Vector2 pos, List<List<BoxNode>> output)
 	{
@@ -495,6 +496,7 @@ public class BoxManager
 								}
 
 								map_node_object.TakeDamage(tank.MyStatManager.GetRamPowerBox());
+								bool wasAlive = tank.Health > 0;
 								tank.TakeDamage(map_node_object.ObjectPower);
 
 								if (map_node_object.ObjectHealth <= 0)
@@ -502,7 +504,7 @@ public class BoxManager
 									GiveExp(tank.OwnerID, map_node_object.boxType);
 									RecycleBox(map_node_object);
 								}
-								if (tank.Health <= 0)
+								if (wasAlive && tank.Health <= 0)
 								{
 									TankController t = MyTankManager.GetTankByID(tank.LastHitID);
 									if (t != null)
@@ -524,9 +526,10 @@ public class BoxManager
 							// 만나는 부분이 있다.
 							if (diffBoxX * diffBoxX + diffBoxY * diffBoxY < radiusSum * radiusSum)
 							{
+								bool wasAlive = tank.Health > 0;
 								tank.TakeDamage(map_node_object.ObjectPower);
 
-								if (tank.Health <= 0)
+								if (wasAlive && tank.Health <= 0)
 								{
 									TankController t = MyTankManager.GetTankByID(map_node_object.OwnerID);
 									if (t != null)
@@ -566,12 +569,13 @@ public class BoxManager
 		int minY = (int) Mathf.Clamp (_minY, 0, 99);
 		int maxY = (int) Mathf.Clamp (_maxY, 0, 99);
 
+		updatedBoxes.Clear ();
 		for (int x = minX; x <= maxX; x++) {
 			for (int y = minY; y <= maxY; y++) {
 				var nodeList = map [y * 100 + x];
 				for (int i = nodeList.Count - 1; i >= 0; i--) {
 					var node = nodeList [i];
-					if (node.boxType != BoxType.BULLET) {
+					if (node.boxType != BoxType.BULLET && updatedBoxes.Add (node)) {
 						node.UpdateBox ();
 						if ((int)node.x != x || (int)node.y != y) {
 							nodeList.RemoveAt (i);

@@ -259,6 +259,7 @@ public class RulesTests
 		Assert.InRange(target.MyAIManager.aiHunt.LockTargetTime, 1, 2);
 		target.Health = 5;
 		Fire(shooter);
+		Fire(shooter);
 		Frames(40);
 		Assert.Equal(0, target.Health);
 		Assert.Equal(90, shooter.MyStatManager.TOTAL_EXP);
