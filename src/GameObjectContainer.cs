@@ -24,7 +24,7 @@ public class GameObjectContainer
 		pool = new GameObject[PoolSize];
 		
 		for (int i = 0; i < InitalizedCount; i++) {
-			pool [i] = (GameObject)Object.Instantiate (Prefab);
+			pool [i] = Object.Instantiate (Prefab);
 		}
 	}
 	
@@ -47,7 +47,7 @@ public class GameObjectContainer
 				pool = newPool;
 				PoolSize *= 2;
 			}
-			pool [CurrentCount] = (GameObject)Object.Instantiate (Prefab);
+			pool [CurrentCount] = Object.Instantiate (Prefab);
 		}
 		return pool [CurrentCount++];
 	}

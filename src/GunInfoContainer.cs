@@ -25,7 +25,7 @@ public class GunInfoContainer
 		pool = new GunInfo[PoolSize];
 		
 		for (int i = 0; i < InitalizedCount; i++) {
-			pool [i] = (GunInfo)Object.Instantiate (Prefab);
+			pool [i] = Object.Instantiate (Prefab);
 		}
 	}
 	
@@ -48,7 +48,7 @@ public class GunInfoContainer
 				pool = newPool;
 				PoolSize *= 2;
 			}
-			pool [CurrentCount] = (GunInfo)Object.Instantiate (Prefab);
+			pool [CurrentCount] = Object.Instantiate (Prefab);
 		}
 		return pool [CurrentCount++];
 	}

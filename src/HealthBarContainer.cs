@@ -24,7 +24,7 @@ public class HealthBarContainer
 		pool = new HealthBar[PoolSize];
 		
 		for (int i = 0; i < InitalizedCount; i++) {
-			pool [i] = (HealthBar)Object.Instantiate (Prefab);
+			pool [i] = Object.Instantiate (Prefab);
 		}
 	}
 	
@@ -47,7 +47,7 @@ public class HealthBarContainer
 				pool = newPool;
 				PoolSize *= 2;
 			}
-			pool [CurrentCount] = (HealthBar)Object.Instantiate (Prefab);
+			pool [CurrentCount] = Object.Instantiate (Prefab);
 		}
 		return pool [CurrentCount++];
 	}
