@@ -108,7 +108,6 @@ public class aiBase
     {
         // aiHunt has its own LastHitID field. That field, set below, is the one the lock-on reads.
         LastHitID = other.OwnerID;
-        TankController tk = aim.MyTankManager.GetTankByID(LastHitID);
         aim.SetAI(aim.aiHunt);
         aim.aiHunt.LastHitID = other.OwnerID;
         // Locks onto the shooter for 1 to 2 seconds before normal target choice resumes.

@@ -44,9 +44,7 @@ public class CanvasJoystick : MonoBehaviour {
     //---------------------------------- Move joystick --------------------------------
     void UpdateMoveRenderer(PointerEventData data)
     {
-
-        PointerEventData d = data;
-        Vector2 position = d.position;
+        Vector2 position = data.position;
         Vector2 buttonPosition = MoveButtonBack.position;
         Vector2 pushDir = position - buttonPosition;
 
@@ -78,8 +76,7 @@ public class CanvasJoystick : MonoBehaviour {
 
     void UpdateShootRenderer(PointerEventData data)
     {
-        PointerEventData d = data;
-        Vector2 position = d.position;
+        Vector2 position = data.position;
         Vector2 buttonPosition = ShootButtonBack.position;
         Vector2 pushDir = position- buttonPosition;
 

@@ -27,7 +27,7 @@ public class EXPGroup : MonoBehaviour
 	{
 		if (CurrentStatManager != null)
 		{
-			float t = CurrentStatManager.Level == StatManager.MAX_LEVEL ? 1f : Mathf.Clamp01 ((float)CurrentStatManager.EXP/ (float)CurrentStatManager.EXPRequired());
+			float t = CurrentStatManager.Level == StatManager.MAX_LEVEL ? 1f : Mathf.Clamp01 ((float)CurrentStatManager.EXP/ CurrentStatManager.EXPRequired());
 			if (CurrentAlpha != t)
 			{
 				CurrentAlpha += (t - CurrentAlpha) * Time.deltaTime * 5;
