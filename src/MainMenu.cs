@@ -84,24 +84,24 @@ public class MainMenu : MonoBehaviour
 
 		if(CurrentState == STATE.GAME)
 		{
-			float temp = CAMERA_ZOOM_GAME;
+			float zoom = CAMERA_ZOOM_GAME;
 			if(MyTankManager.Player != null)
 			{
 				StatManager manager = MyTankManager.Player.MyStatManager;
 				if (manager.IsSniper3)
 				{
-					temp += 2;
+					zoom += 2;
 				}
 				else if(manager.IsSniper2)
 				{
-					temp += 1.333f;
+					zoom += 1.333f;
 				}
 				else if(manager.IsSniper1)
 				{
-					temp += 0.6666f;
+					zoom += 0.6666f;
 				}
 			}
-			Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, temp, Time.deltaTime * 5);		
+			Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, zoom, Time.deltaTime * 5);		
 		}
 
 		if(CurrentState == STATE.GAME)

@@ -13,7 +13,7 @@ public class ShareImageButton : MonoBehaviour
     public UIPosOffset MyOffset;
     public GameObject RateButton;
 
-    private int OY;
+    private int savedYOffset;
 
 	public Diffusion diffusion;
 
@@ -30,7 +30,7 @@ public class ShareImageButton : MonoBehaviour
         RateButton.SetActive(false);
 
 
-        OY = MyOffset.yOffset;
+        savedYOffset = MyOffset.yOffset;
         MyOffset.yOffset = -2058;
         MyOffset.Forced();
 
@@ -44,7 +44,7 @@ public class ShareImageButton : MonoBehaviour
         GGCrawlIOText.SetActive(false);
         RateButton.SetActive(true);
 
-        MyOffset.yOffset = OY;
+        MyOffset.yOffset = savedYOffset;
         MyOffset.Forced();
 
         Time.timeScale = 1;

@@ -11,9 +11,9 @@ public class aiGrind : aiBase
     float CalmCoolDown;
     float Distance;
     float DistanceCD;
-    float Strife;
-    bool StrifeOn;
-    float StrifeCD;
+    float Strafe;
+    bool StrafeOn;
+    float StrafeCD;
 
 
     List<List<BoxNode>> Possibles = new List<List<BoxNode>>();
@@ -40,11 +40,11 @@ public class aiGrind : aiBase
             Distance = Random.Range(2f, 5f);
             DistanceCD = Random.Range(10, 20);
         }
-        if ((StrifeCD -= Time.deltaTime) <= 0)
+        if ((StrafeCD -= Time.deltaTime) <= 0)
         {
-            StrifeOn = Random.Range(0f, 1f) > 0.5f;
-            Strife = Random.Range(-2f, 2f);
-            StrifeCD = Random.Range(0.5f, 3f);
+            StrafeOn = Random.Range(0f, 1f) > 0.5f;
+            Strafe = Random.Range(-2f, 2f);
+            StrafeCD = Random.Range(0.5f, 3f);
         }
         Possibles.Clear();
         aim.MyBoxManager.GetNearby(aim.MyTankController.Position, Possibles);
@@ -128,11 +128,11 @@ public class aiGrind : aiBase
                         GOAL -= to.normalized;
                     }
                 }
-                if (StrifeOn)
+                if (StrafeOn)
                 {
-                    // Perpendicular to the box direction. The sign of Strife picks the side.
+                    // Perpendicular to the box direction. The sign of Strafe picks the side.
                     Vector2 tan = new Vector2(-to.y, to.x);
-                    GOAL += tan * Strife;
+                    GOAL += tan * Strafe;
                 }
                 // GOAL is zero inside the calm band with strafing off.
                 if (GOAL.sqrMagnitude > 0)

@@ -11,9 +11,9 @@ public class aiHunt : aiBase
     float CalmCoolDown;
     float Distance;
     float DistanceCD;
-    float Strife;
-    bool StrifeOn;
-    float StrifeCD;
+    float Strafe;
+    bool StrafeOn;
+    float StrafeCD;
 
     float CriticalHPLOW;
     float CriticalHPLOWCD;
@@ -44,11 +44,11 @@ public class aiHunt : aiBase
             Distance = Random.Range(1f, 3.5f);
             DistanceCD = Random.Range(10, 20);
         }
-        if ((StrifeCD -= Time.deltaTime) <= 0)
+        if ((StrafeCD -= Time.deltaTime) <= 0)
         {
-            StrifeOn = Random.Range(0f, 1f) > 0.5f;
-            Strife = Random.Range(-2f, 2f);
-            StrifeCD = Random.Range(0.5f, 3f);
+            StrafeOn = Random.Range(0f, 1f) > 0.5f;
+            Strafe = Random.Range(-2f, 2f);
+            StrafeCD = Random.Range(0.5f, 3f);
         }
         if ((CriticalHPLOWCD -= Time.deltaTime) <= 0)
         {
@@ -81,11 +81,11 @@ public class aiHunt : aiBase
         // the shooter is gone.
         if ((LockTargetTime -= Time.deltaTime) > 0)
         {
-            TankController ll = aim.MyTankManager.GetTankByID(LastHitID);
-            if (ll != null)
+            TankController lastHitter = aim.MyTankManager.GetTankByID(LastHitID);
+            if (lastHitter != null)
             {
-                me.IsDebuff = ll.IsNewPlayer();
-                Vector2 dif = (ll.Position - me.Position);
+                me.IsDebuff = lastHitter.IsNewPlayer();
+                Vector2 dif = (lastHitter.Position - me.Position);
                 me.AddToMoveVector(dif.normalized);
                 me.TargetForward = Mathf.Atan2(dif.y, dif.x) * Mathf.Rad2Deg;
                 me.IsShooting = true;
@@ -144,16 +144,16 @@ public class aiHunt : aiBase
                 if (m_dist < Distance - 0.3f)
                 {
                     GOAL -= to;
-                    GOAL += tan * Strife * 0.3f;
+                    GOAL += tan * Strafe * 0.3f;
                 }
                 else if (m_dist > Distance + 0.3f)
                 {
                     GOAL += to;
-                    GOAL += tan * Strife * 0.3f;
+                    GOAL += tan * Strafe * 0.3f;
                 }
                 else
                 {
-                    GOAL += tan * Strife;
+                    GOAL += tan * Strafe;
                 }
                 // Low health overrides approach and strafe.
                 if (me.Health <= CriticalHPLOW)
