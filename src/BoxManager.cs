@@ -103,7 +103,7 @@ public class BoxManager
 
 	private List<BoxNode> bullets = new List<BoxNode> ();
 
-	#region Reusable Lists again
+	#region Reusable Lists
 	private List<List<BoxNode>> reuseable = new List<List<BoxNode>>();
 	private HashSet<BoxNode> updatedBoxes = new HashSet<BoxNode>();
 	#endregion
