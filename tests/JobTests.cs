@@ -35,7 +35,7 @@ public class JobTests : IDisposable
 	int Count(string text) { return Regex.Matches(log.ToString(), Regex.Escape(text)).Count; }
 
 	[Fact]
-	public void Job01_MenuShowsWhileAiTanksRoamAndFarm()
+	public void MenuShowsWhileAiTanksRoamAndFarm()
 	{
 		Vector2[] before = scene.Tanks.AllTanks.Select(t => t.Position).ToArray();
 		string screen = Do("frames 60");
@@ -46,7 +46,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job02_PlaySpawnsTheNamedPlayerAndRestartsTheAi()
+	public void PlaySpawnsTheNamedPlayerAndRestartsTheAi()
 	{
 		TankController ai = scene.Tanks.AllTanks[0];
 		ai.MyStatManager.AddExp(EXP_TYPE.NORMAL, 100000);
@@ -59,7 +59,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job03_SticksMoveAimAndFire()
+	public void SticksMoveAimAndFire()
 	{
 		Do("frames 20", "play", "frames 20");
 		Vector2 start = Player.Position;
@@ -83,7 +83,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job05_ExpFillsTheBarAndLevelsUp()
+	public void ExpFillsTheBarAndLevelsUp()
 	{
 		Do("frames 20", "play");
 		StatManager stats = Player.MyStatManager;
@@ -96,7 +96,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job06_StatPanelSlidesInAndAButtonRaisesAStat()
+	public void StatPanelSlidesInAndAButtonRaisesAStat()
 	{
 		Do("frames 20", "play");
 		StatManager stats = Player.MyStatManager;
@@ -109,7 +109,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job07_NewWeaponChoiceChangesTheWeaponAndZoom()
+	public void NewWeaponChoiceChangesTheWeaponAndZoom()
 	{
 		Do("frames 20", "play");
 		Player.MyStatManager.AddExp(EXP_TYPE.NORMAL, 1140);
@@ -124,7 +124,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job08_AiTanksPickStatsAndWeaponsByThemselves()
+	public void AiTanksPickStatsAndWeaponsByThemselves()
 	{
 		Do("frames 20", "play");
 		Assert.All(scene.Tanks.AllTanks.Where(t => !t.IsPlayer), t => Assert.Equal(0, t.MyStatManager.StatPoints));
@@ -132,7 +132,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job09_LeaderboardListsTheTopTenEvery800ms()
+	public void LeaderboardListsTheTopTenEvery800ms()
 	{
 		Do("frames 20", "name Ann", "play");
 		int[] shown = scene.Leaderboard.LeaderBoardText.text.Trim().Split('\n')
@@ -147,7 +147,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job10_NameScoreAndHealthBarOverEachTank()
+	public void NameScoreAndHealthBarOverEachTank()
 	{
 		Do("name Bo", "play");
 		Player.MyStatManager.AddExp(EXP_TYPE.NORMAL, 1250);
@@ -162,7 +162,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job11_DeathBringsBackTheMenuWithTheScoreAndAnAd()
+	public void DeathBringsBackTheMenuWithTheScoreAndAnAd()
 	{
 		Do("frames 20", "play");
 		Player.MyStatManager.AddExp(EXP_TYPE.NORMAL, 1234);
@@ -182,14 +182,14 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job12_RateOpensTheStorePage()
+	public void RateOpensTheStorePage()
 	{
 		Do("frames 20", "rate");
 		Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=", log.ToString());
 	}
 
 	[Fact]
-	public void Job13_EscapeQuitsAtTheMenuOnly()
+	public void EscapeQuitsAtTheMenuOnly()
 	{
 		Do("play", "frames 20", "escape");
 		Assert.False(Application.HasQuit);
@@ -199,7 +199,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job14_ShareHidesControlsFreezesTimeSavesPngAndSendsTheIntent()
+	public void ShareHidesControlsFreezesTimeSavesPngAndSendsTheIntent()
 	{
 		Do("frames 20", "play", "frames 20", "move 90", "share");
 		Assert.Equal(0, Time.timeScale);
@@ -220,7 +220,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job15_EachResumeSchedules30DailyReminders()
+	public void EachResumeSchedules30DailyReminders()
 	{
 		Do("pause", "resume");
 		Assert.Equal(30, Count("Notification "));
@@ -232,7 +232,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job16_AdsShowOnlyWhenLoadedAndReloadAfterClose()
+	public void AdsShowOnlyWhenLoadedAndReloadAfterClose()
 	{
 		int shown = Count("AdMob: interstitial shown");
 		AdManager.ShowIntersitital();
@@ -246,7 +246,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job17_LayoutHelpersPlaceAndScaleFromTheScreen()
+	public void LayoutHelpersPlaceAndScaleFromTheScreen()
 	{
 		Assert.Contains("score offset (0.00, 260.00), logo width 576 px", Do("frames 1"));
 		Assert.Contains("touch area vertices 0", scene.Show());
@@ -261,7 +261,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void Job18_WrongAppIdentifierQuitsAfter30Seconds()
+	public void WrongAppIdentifierQuitsAfter30Seconds()
 	{
 		Do("frames 1780");
 		Assert.False(Application.HasQuit);
